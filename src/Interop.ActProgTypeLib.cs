@@ -1,0 +1,290 @@
+namespace ActProgTypeLib
+{
+    using System.Runtime.InteropServices;
+    /// <summary>
+    /// One sink per subscribed handler. The COM source calls OnDeviceStatus, which forwards to the
+    /// stored delegate.
+    /// </summary>
+    [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
+    public sealed class _IActProgTypeEvents_SinkHelper : _IActProgTypeEvents
+    {
+        public _IActProgTypeEvents_OnDeviceStatusEventHandler m_OnDeviceStatusDelegate;
+        internal _IActProgTypeEvents_SinkHelper()
+        {
+            this.m_dwCookie = 0;
+            this.m_OnDeviceStatusDelegate = null;
+        }
+        
+        /// <summary>
+        /// Cookie returned by Advise, and the value Unadvise needs to detach this sink.
+        /// </summary>
+        public int m_dwCookie;
+
+        public void OnDeviceStatus(string a, int b, int c)
+        {
+            // The delegate stays null until add_OnDeviceStatus stores it after Advise, so
+            // notifications in that gap are dropped here.
+            if ((this.m_OnDeviceStatusDelegate != null))
+            {
+                this.m_OnDeviceStatusDelegate(a, b, c);
+                return;
+            }
+        }
+    }
+    
+    /// <summary>
+    /// Maps .NET event add and remove onto connection-point Advise and Unadvise, with one sink
+    /// helper per handler.
+    /// </summary>
+    internal sealed class _IActProgTypeEvents_EventProvider : _IActProgTypeEvents_Event, System.IDisposable
+    {
+        private System.WeakReference m_wkConnectionPointContainer;
+        private System.Collections.ArrayList m_aEventSinkHelpers;
+        private System.Runtime.InteropServices.ComTypes.IConnectionPoint m_ConnectionPoint;
+        /// <summary>
+        /// Finds the connection point for the events interface on the container and starts an empty
+        /// helper list. It runs only when no connection point is held.
+        /// </summary>
+        private void Init()
+        {
+            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCP;
+            pCP = null;
+            System.Guid guid = default(System.Guid);
+            guid =  new System.Guid(new byte[] { 120, 162, 169, 29, 70, 44, 222, 78, 141, 101, 125, 59, 201, 89, 40, 22 });
+            ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(this.m_wkConnectionPointContainer.Target)).FindConnectionPoint(ref guid, out pCP);
+            this.m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(pCP));
+            this.m_aEventSinkHelpers = new System.Collections.ArrayList();
+        }
+        
+        /// <summary>
+        /// Each call advises a new sink, even for a handler that is already subscribed.
+        /// </summary>
+        public void add_OnDeviceStatus(_IActProgTypeEvents_OnDeviceStatusEventHandler handler)
+        {
+            bool lockTaken = default(bool);
+            _IActProgTypeEvents_SinkHelper eventSinkHelper;
+            try
+            {
+                // Exit runs only if Enter set lockTaken. Add and remove both lock on this, so
+                // Init, Advise and Unadvise are serialized per provider.
+                System.Threading.Monitor.Enter(this, ref lockTaken);
+                if ((this.m_ConnectionPoint == null))
+                {
+                    this.Init();
+                }
+                eventSinkHelper =  new _IActProgTypeEvents_SinkHelper();
+                int pdwCookie = 0;
+                // Advise runs before the handler is stored. A notification arriving in that gap
+                // reaches a helper whose delegate is still null and is ignored.
+                this.m_ConnectionPoint.Advise(eventSinkHelper, out pdwCookie);
+                eventSinkHelper.m_dwCookie = pdwCookie;
+                eventSinkHelper.m_OnDeviceStatusDelegate = handler;
+                this.m_aEventSinkHelpers.Add(eventSinkHelper);
+            }
+            finally
+            {
+                if (lockTaken)
+                {
+                    System.Threading.Monitor.Exit(this);
+                }
+            }
+        }
+        
+        /// <summary>
+        /// Unadvises the sink of the first matching handler. An unmatched handler changes nothing.
+        /// </summary>
+        public void remove_OnDeviceStatus(_IActProgTypeEvents_OnDeviceStatusEventHandler handler)
+        {
+            bool lockTaken = default(bool);
+            _IActProgTypeEvents_SinkHelper eventSinkHelper;
+            int count;
+            int i;
+            try
+            {
+                System.Threading.Monitor.Enter(this, ref lockTaken);
+                // The list is null before the first add and after the last remove, and then
+                // removal does nothing.
+                if ((this.m_aEventSinkHelpers != null))
+                {
+                    count = this.m_aEventSinkHelpers.Count;
+                    i = 0;
+                    while ((i < count))
+                    {
+                        eventSinkHelper = ((_IActProgTypeEvents_SinkHelper)(this.m_aEventSinkHelpers[i]));
+                        // Delegate Equals compares target and method, so a new delegate built over
+                        // the same instance and method still matches.
+                        if (((eventSinkHelper.m_OnDeviceStatusDelegate != null) && eventSinkHelper.m_OnDeviceStatusDelegate.Equals(handler)))
+                        {
+                            this.m_aEventSinkHelpers.RemoveAt(i);
+                            this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
+                            // count was read before RemoveAt, so 1 means the list has just become
+                            // empty. The connection point is then released and both fields are
+                            // nulled, so the next add runs Init again.
+                            if ((count == 1))
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                                this.m_ConnectionPoint = null;
+                                this.m_aEventSinkHelpers = null;
+                            }
+                            // Only the first matching helper goes per call, so a handler added
+                            // twice needs two removes. Leaving the loop here also keeps the stale
+                            // count from being used after RemoveAt.
+                            break;
+                        }
+                        i = (i + 1);
+                    }
+                }
+            }
+            finally
+            {
+                if (lockTaken)
+                {
+                    System.Threading.Monitor.Exit(this);
+                }
+            }
+        }
+        
+        public _IActProgTypeEvents_EventProvider(object container)
+        {
+            // The container is held weakly, so this provider does not keep it alive.
+            this.m_wkConnectionPointContainer =  new System.WeakReference(((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(container)), false);
+        }
+        
+        public void Dispose()
+        {
+            this.GetType().GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    /// <summary>
+    /// Same as the sink above, but the arguments arrive as object.
+    /// </summary>
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
+    [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
+    public sealed class _IActMLProgTypeEvents_SinkHelper : _IActMLProgTypeEvents
+    {
+        public _IActMLProgTypeEvents_OnDeviceStatusEventHandler m_OnDeviceStatusDelegate;
+        internal _IActMLProgTypeEvents_SinkHelper()
+        {
+            this.m_dwCookie = 0;
+            this.m_OnDeviceStatusDelegate = null;
+        }
+        
+        public int m_dwCookie;
+
+        public void OnDeviceStatus(object a, object b, object c)
+        {
+            if ((this.m_OnDeviceStatusDelegate != null))
+            {
+                this.m_OnDeviceStatusDelegate(a, b, c);
+                return;
+            }
+        }
+    }
+    
+    /// <summary>
+    /// Mirrors the provider above for the ML events interface, with the same lazy Init and the same
+    /// release on last remove.
+    /// </summary>
+    internal sealed class _IActMLProgTypeEvents_EventProvider : _IActMLProgTypeEvents_Event, System.IDisposable
+    {
+        private System.WeakReference m_wkConnectionPointContainer;
+        private System.Collections.ArrayList m_aEventSinkHelpers;
+        private System.Runtime.InteropServices.ComTypes.IConnectionPoint m_ConnectionPoint;
+        private void Init()
+        {
+            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCP;
+            pCP = null;
+            System.Guid guid = default(System.Guid);
+            guid =  new System.Guid(new byte[] { 249, 255, 163, 140, 46, 212, 130, 71, 143, 116, 106, 234, 231, 243, 83, 236 });
+            ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(this.m_wkConnectionPointContainer.Target)).FindConnectionPoint(ref guid, out pCP);
+            this.m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(pCP));
+            this.m_aEventSinkHelpers = new System.Collections.ArrayList();
+        }
+        
+        public void add_OnDeviceStatus(_IActMLProgTypeEvents_OnDeviceStatusEventHandler handler)
+        {
+            bool lockTaken = default(bool);
+            _IActMLProgTypeEvents_SinkHelper eventSinkHelper;
+            try
+            {
+                System.Threading.Monitor.Enter(this, ref lockTaken);
+                if ((this.m_ConnectionPoint == null))
+                {
+                    this.Init();
+                }
+                eventSinkHelper =  new _IActMLProgTypeEvents_SinkHelper();
+                int pdwCookie = 0;
+                this.m_ConnectionPoint.Advise(eventSinkHelper, out pdwCookie);
+                eventSinkHelper.m_dwCookie = pdwCookie;
+                eventSinkHelper.m_OnDeviceStatusDelegate = handler;
+                this.m_aEventSinkHelpers.Add(eventSinkHelper);
+            }
+            finally
+            {
+                if (lockTaken)
+                {
+                    System.Threading.Monitor.Exit(this);
+                }
+            }
+        }
+        
+        public void remove_OnDeviceStatus(_IActMLProgTypeEvents_OnDeviceStatusEventHandler handler)
+        {
+            bool lockTaken = default(bool);
+            _IActMLProgTypeEvents_SinkHelper eventSinkHelper;
+            int count;
+            int i;
+            try
+            {
+                System.Threading.Monitor.Enter(this, ref lockTaken);
+                if ((this.m_aEventSinkHelpers != null))
+                {
+                    count = this.m_aEventSinkHelpers.Count;
+                    i = 0;
+                    while ((i < count))
+                    {
+                        eventSinkHelper = ((_IActMLProgTypeEvents_SinkHelper)(this.m_aEventSinkHelpers[i]));
+                        // Delegate Equals compares target and method, so a new delegate over the
+                        // same instance and method still matches.
+                        if (((eventSinkHelper.m_OnDeviceStatusDelegate != null) && eventSinkHelper.m_OnDeviceStatusDelegate.Equals(handler)))
+                        {
+                            this.m_aEventSinkHelpers.RemoveAt(i);
+                            this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
+                            // count was read before RemoveAt, so 1 means the list is now empty.
+                            // The connection point is released and the next add runs Init again.
+                            if ((count == 1))
+                            {
+                                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                                this.m_ConnectionPoint = null;
+                                this.m_aEventSinkHelpers = null;
+                            }
+                            break;
+                        }
+                        i = (i + 1);
+                    }
+                }
+            }
+            finally
+            {
+                if (lockTaken)
+                {
+                    System.Threading.Monitor.Exit(this);
+                }
+            }
+        }
+        
+        public _IActMLProgTypeEvents_EventProvider(object container)
+        {
+            this.m_wkConnectionPointContainer =  new System.WeakReference(((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(container)), false);
+        }
+        
+        public void Dispose()
+        {
+            this.GetType().GetMethod("Finalize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+}
