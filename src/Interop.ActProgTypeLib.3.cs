@@ -241,6 +241,15 @@ namespace ActProgTypeLib {
     }
     
     /// <summary>
+    /// Coclass interface of the control. "new ActProgType()" creates ActProgTypeClass.
+    /// </summary>
+    [System.Runtime.InteropServices.ComImportAttribute()]
+    [System.Runtime.InteropServices.GuidAttribute("C63A7DDA-64FD-4B97-B167-D31C3CC04E3E")]
+    [System.Runtime.InteropServices.CoClassAttribute(typeof(ActProgTypeClass))]
+    public interface ActProgType : IActProgType, _IActProgTypeEvents_Event {
+    }
+    
+    /// <summary>
     /// Outgoing event interface of the component, marked IDispatch-only. Notifications arrive
     /// through Invoke with a DISPID, so the DispId on each member must stay as shown. Method order
     /// in this declaration does not affect dispatch.
@@ -257,5 +266,48 @@ namespace ActProgTypeLib {
                         [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string szDevice, 
                         [System.Runtime.InteropServices.InAttribute()] int lData, 
                         [System.Runtime.InteropServices.InAttribute()] int lReturnCode);
+    }
+    
+    [System.Runtime.InteropServices.ComVisibleAttribute(false)]
+    public delegate void _IActProgTypeEvents_OnDeviceStatusEventHandler(string szDevice, int lData, int lReturnCode);
+    
+    /// <summary>
+    /// .NET event view of _IActProgTypeEvents. The provider named here turns add and remove into
+    /// Advise and Unadvise on the control's connection point.
+    /// </summary>
+    [System.Runtime.InteropServices.ComEventInterfaceAttribute(typeof(_IActProgTypeEvents), typeof(_IActProgTypeEvents_EventProvider))]
+    [System.Runtime.InteropServices.ComVisibleAttribute(false)]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
+    public interface _IActProgTypeEvents_Event {
+        
+        event _IActProgTypeEvents_OnDeviceStatusEventHandler OnDeviceStatus;
+    }
+    
+    /// <summary>
+    /// Same notification as _IActProgTypeEvents, with each argument carried as a VARIANT.
+    /// </summary>
+    [System.Runtime.InteropServices.ComImportAttribute()]
+    [System.Runtime.InteropServices.GuidAttribute("8CA3FFF9-D42E-4782-8F74-6AEAE7F353EC")]
+    [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)]
+    public interface _IActMLProgTypeEvents {
+        
+        [System.Runtime.InteropServices.DispIdAttribute(1)]
+        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+        void OnDeviceStatus(
+                        [System.Runtime.InteropServices.InAttribute()] object szDevice, 
+                        [System.Runtime.InteropServices.InAttribute()] object lData, 
+                        [System.Runtime.InteropServices.InAttribute()] object lReturnCode);
+    }
+    
+    [System.Runtime.InteropServices.ComVisibleAttribute(false)]
+    public delegate void _IActMLProgTypeEvents_OnDeviceStatusEventHandler(object szDevice, object lData, object lReturnCode);
+    
+    [System.Runtime.InteropServices.ComEventInterfaceAttribute(typeof(_IActMLProgTypeEvents), typeof(_IActMLProgTypeEvents_EventProvider))]
+    [System.Runtime.InteropServices.ComVisibleAttribute(false)]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FHidden)]
+    public interface _IActMLProgTypeEvents_Event {
+        
+        event _IActMLProgTypeEvents_OnDeviceStatusEventHandler OnDeviceStatus;
     }
 }

@@ -145,6 +145,53 @@ namespace ActProgTypeLib
             }
         }
         
+        event _IActProgTypeEvents_OnDeviceStatusEventHandler _IActProgTypeEvents_Event.OnDeviceStatus
+        {
+            add
+            {
+                this.add_OnDeviceStatus(value);
+            }
+            remove
+            {
+                this.remove_OnDeviceStatus(value);
+            }
+        }
+        
+        /// <summary>
+        /// Unadvises every sink helper still held and releases the connection point, under the
+        /// same lock as add and remove. Dispose runs it through reflection.
+        /// </summary>
+        ~_IActProgTypeEvents_EventProvider()
+        {
+            bool lockTaken = default(bool);
+            _IActProgTypeEvents_SinkHelper eventSinkHelper;
+            int i;
+            try
+            {
+                System.Threading.Monitor.Enter(this, ref lockTaken);
+                if ((this.m_ConnectionPoint != null))
+                {
+                    i = 0;
+                    while ((i < this.m_aEventSinkHelpers.Count))
+                    {
+                        eventSinkHelper = ((_IActProgTypeEvents_SinkHelper)(this.m_aEventSinkHelpers[i]));
+                        this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
+                        i = (i + 1);
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+            finally
+            {
+                if (lockTaken)
+                {
+                    System.Threading.Monitor.Exit(this);
+                }
+            }
+        }
+        
         public _IActProgTypeEvents_EventProvider(object container)
         {
             // The container is held weakly, so this provider does not keep it alive.
@@ -265,6 +312,53 @@ namespace ActProgTypeLib
                         }
                         i = (i + 1);
                     }
+                }
+            }
+            finally
+            {
+                if (lockTaken)
+                {
+                    System.Threading.Monitor.Exit(this);
+                }
+            }
+        }
+        
+        event _IActMLProgTypeEvents_OnDeviceStatusEventHandler _IActMLProgTypeEvents_Event.OnDeviceStatus
+        {
+            add
+            {
+                this.add_OnDeviceStatus(value);
+            }
+            remove
+            {
+                this.remove_OnDeviceStatus(value);
+            }
+        }
+        
+        /// <summary>
+        /// Unadvises every sink helper still held and releases the connection point, under the
+        /// same lock as add and remove. Dispose runs it through reflection.
+        /// </summary>
+        ~_IActMLProgTypeEvents_EventProvider()
+        {
+            bool lockTaken = default(bool);
+            _IActMLProgTypeEvents_SinkHelper eventSinkHelper;
+            int i;
+            try
+            {
+                System.Threading.Monitor.Enter(this, ref lockTaken);
+                if ((this.m_ConnectionPoint != null))
+                {
+                    i = 0;
+                    while ((i < this.m_aEventSinkHelpers.Count))
+                    {
+                        eventSinkHelper = ((_IActMLProgTypeEvents_SinkHelper)(this.m_aEventSinkHelpers[i]));
+                        this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
+                        i = (i + 1);
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
                 }
             }
             finally
