@@ -93,7 +93,10 @@ public class EventTests : IDisposable
         int calls = 0;
         events.OnDeviceStatus += (device, value, code) => calls++;
         events.OnDeviceStatus += (device, value, code) => calls++;
+        var mlEvents = Provider<_IActMLProgTypeEvents_Event>();
+        mlEvents.OnDeviceStatus += (device, value, code) => calls++;
         ((IDisposable)events).Dispose();
+        ((IDisposable)mlEvents).Dispose();
         OneRound("D903");
         Assert.Equal(0, calls);
     }
