@@ -228,12 +228,10 @@ static void *monitor(void *arg)
             ;
         if (c->stop)
             break;
-        int hits[MAX_ENTRY], values[MAX_ENTRY], nhits = 0, nsinks = 0;
+        int hits[MAX_ENTRY], nhits = 0, nsinks = 0;
         for (int i = 0; i < c->entries; i++)
-            if (*c->cells[i] == c->values[i]) {
-                hits[nhits] = i;
-                values[nhits++] = *c->cells[i];
-            }
+            if (*c->cells[i] == c->values[i])
+                hits[nhits++] = i;
         for (int k = 0; k < 2; k++)
             for (Sink *s = c->points[k].sinks; s; s = s->next)
                 nsinks++;
@@ -248,14 +246,15 @@ static void *monitor(void *arg)
         pthread_mutex_unlock(&plc_lock);
         for (int h = 0; h < nhits; h++) {
             const char *name = c->names[hits[h]];
+            int32_t value = c->values[hits[h]];
             for (int s = 0; s < nsinks; s++) {
                 BSTR b = bstr_from(name);
                 if (sinks[s].kind == 0) {
-                    CALL(sinks[s].unk, 7, HRESULT (*)(void *, BSTR, int32_t, int32_t), b, values[h], 0);
+                    CALL(sinks[s].unk, 7, HRESULT (*)(void *, BSTR, int32_t, int32_t), b, value, 0);
                 } else {
                     VARIANT device = {.vt = VT_BSTR}, data = {.vt = VT_I4}, result = {.vt = VT_I4};
                     device.v.s = b;
-                    data.v.l = values[h];
+                    data.v.l = value;
                     CALL(sinks[s].unk, 7, HRESULT (*)(void *, VARIANT, VARIANT, VARIANT), device, data, result);
                 }
                 bstr_free(b);
