@@ -21,13 +21,13 @@ namespace ActProgTypeLib
         /// </summary>
         public int m_dwCookie;
 
-        public void OnDeviceStatus(string a, int b, int c)
+        public void OnDeviceStatus(string szDevice, int lData, int lReturnCode)
         {
             // The delegate stays null until add_OnDeviceStatus stores it after Advise, so
             // notifications in that gap are dropped here.
             if ((this.m_OnDeviceStatusDelegate != null))
             {
-                this.m_OnDeviceStatusDelegate(a, b, c);
+                this.m_OnDeviceStatusDelegate(szDevice, lData, lReturnCode);
                 return;
             }
         }
@@ -221,11 +221,11 @@ namespace ActProgTypeLib
         
         public int m_dwCookie;
 
-        public void OnDeviceStatus(object a, object b, object c)
+        public void OnDeviceStatus(object szDevice, object lData, object lReturnCode)
         {
             if ((this.m_OnDeviceStatusDelegate != null))
             {
-                this.m_OnDeviceStatusDelegate(a, b, c);
+                this.m_OnDeviceStatusDelegate(szDevice, lData, lReturnCode);
                 return;
             }
         }
