@@ -48,12 +48,8 @@ namespace ActProgTypeLib
         /// </summary>
         private void Init()
         {
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCP;
-            pCP = null;
-            System.Guid guid = default(System.Guid);
-            guid =  new System.Guid(new byte[] { 120, 162, 169, 29, 70, 44, 222, 78, 141, 101, 125, 59, 201, 89, 40, 22 });
-            ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(this.m_wkConnectionPointContainer.Target)).FindConnectionPoint(ref guid, out pCP);
-            this.m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(pCP));
+            System.Guid guid = typeof(_IActProgTypeEvents).GUID;
+            ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(this.m_wkConnectionPointContainer.Target)).FindConnectionPoint(ref guid, out this.m_ConnectionPoint);
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         
@@ -74,11 +70,9 @@ namespace ActProgTypeLib
                     this.Init();
                 }
                 eventSinkHelper =  new _IActProgTypeEvents_SinkHelper();
-                int pdwCookie = 0;
                 // Advise runs before the handler is stored. A notification arriving in that gap
                 // reaches a helper whose delegate is still null and is ignored.
-                this.m_ConnectionPoint.Advise(eventSinkHelper, out pdwCookie);
-                eventSinkHelper.m_dwCookie = pdwCookie;
+                this.m_ConnectionPoint.Advise(eventSinkHelper, out eventSinkHelper.m_dwCookie);
                 eventSinkHelper.m_OnDeviceStatusDelegate = handler;
                 this.m_aEventSinkHelpers.Add(eventSinkHelper);
             }
@@ -242,12 +236,8 @@ namespace ActProgTypeLib
         private System.Runtime.InteropServices.ComTypes.IConnectionPoint m_ConnectionPoint;
         private void Init()
         {
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint pCP;
-            pCP = null;
-            System.Guid guid = default(System.Guid);
-            guid =  new System.Guid(new byte[] { 249, 255, 163, 140, 46, 212, 130, 71, 143, 116, 106, 234, 231, 243, 83, 236 });
-            ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(this.m_wkConnectionPointContainer.Target)).FindConnectionPoint(ref guid, out pCP);
-            this.m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(pCP));
+            System.Guid guid = typeof(_IActMLProgTypeEvents).GUID;
+            ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(this.m_wkConnectionPointContainer.Target)).FindConnectionPoint(ref guid, out this.m_ConnectionPoint);
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         
@@ -263,9 +253,7 @@ namespace ActProgTypeLib
                     this.Init();
                 }
                 eventSinkHelper =  new _IActMLProgTypeEvents_SinkHelper();
-                int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(eventSinkHelper, out pdwCookie);
-                eventSinkHelper.m_dwCookie = pdwCookie;
+                this.m_ConnectionPoint.Advise(eventSinkHelper, out eventSinkHelper.m_dwCookie);
                 eventSinkHelper.m_OnDeviceStatusDelegate = handler;
                 this.m_aEventSinkHelpers.Add(eventSinkHelper);
             }
