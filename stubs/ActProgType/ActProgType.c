@@ -245,10 +245,9 @@ static void *monitor(void *arg)
             }
         pthread_mutex_unlock(&plc_lock);
         for (int h = 0; h < nhits; h++) {
-            const char *name = c->names[hits[h]];
+            BSTR b = bstr_from(c->names[hits[h]]); /* an [In] BSTR: each sink only reads it */
             int32_t value = c->values[hits[h]];
             for (int s = 0; s < nsinks; s++) {
-                BSTR b = bstr_from(name);
                 if (sinks[s].kind == 0) {
                     CALL(sinks[s].unk, 7, HRESULT (*)(void *, BSTR, int32_t, int32_t), b, value, 0);
                 } else {
@@ -257,8 +256,8 @@ static void *monitor(void *arg)
                     data.v.l = value;
                     CALL(sinks[s].unk, 7, HRESULT (*)(void *, VARIANT, VARIANT, VARIANT), device, data, result);
                 }
-                bstr_free(b);
             }
+            bstr_free(b);
         }
         for (int s = 0; s < nsinks; s++)
             CALL(sinks[s].unk, 2, RefFn);
